@@ -43,6 +43,7 @@ public class Grenade : MonoBehaviour
             case 2: lst = DataController.Ins.LstWeapon3Info; break;
             case 3: lst = DataController.Ins.LstWeapon4Info; break;
             case 4: lst = DataController.Ins.LstWeapon5Info; break;
+            case 5: lst = DataController.Ins.LstWeapon6Info; break;
         }
         int lv = DataController.Ins.LstGunsPP[id].Level;
         Dmg = lst[lv - 1].Damage*3;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BulletE : MonoBehaviour
+{
+    public float Dmg;
+}

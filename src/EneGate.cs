@@ -1,0 +1,6 @@
+public class EneGate : ParentObj
+{
+    public int IdE;
+    public int NumE;
+    public int NumElive;
+}

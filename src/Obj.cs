@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class Obj
+{
+    public bool[,] values;
+}
