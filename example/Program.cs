@@ -38,6 +38,10 @@ public static class Program
 
     static void Run(float seconds)
     {
-        for (int i = 0; i < seconds / 0.02f; i++) Host.Step(0.02f);
+        for (int i = 0; i < seconds / 0.02f; i++)
+        {
+            Host.Step(0.02f);
+            System.Threading.Thread.Sleep(20);
+        }
     }
 }
