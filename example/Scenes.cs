@@ -14,6 +14,9 @@ public static class Scenes
     public static readonly string[] Canvases =
         { "CanvasSelectLv", "CanvasProcessing", "CanvasWeapon", "CanvasShop", "CanvasIAP", "CanvasSetting", "CanvasAchievement", "CanvasDailyQuest" };
 
+    /// <summary>The Game scene's cheat panel (inactive until shown).</summary>
+    public static HackCs CheatPanel;
+
     static readonly List<GameObject> roots = new List<GameObject>();
 
     static T Make<T>(string name, Transform parent = null) where T : Component
@@ -150,7 +153,7 @@ public static class Scenes
         canvas.LstSpriteGun = Sprites("Gun", 6);
         for (int i = 0; i < 3; i++) canvas.LstStarWin.Add(Child("Star" + i, canvas.transform));
 
-        var hack = Blank(Make<HackCs>("HackCs"));
+        var hack = CheatPanel = Blank(Make<HackCs>("HackCs"));
         hack.LstGun = Sprites("Gun", 6);
         for (int i = 0; i < 6; i++)
         {
