@@ -103,6 +103,8 @@ public static class Scenes
         hero.ColorStarMax = Color.white;
         for (int i = 0; i < 2; i++) hero.LstItemHero.Add(Blank(Child("ItemHero" + i, canvas.transform).AddComponent<ItemHeroCs>()));
         foreach (var button in new[] { hero.BtnEquip, hero.BtnBuy, hero.BtnUpgradeCoin, hero.BtnUpgradeGem }) button.AddComponent<Image>();
+        hero.PopupWarning.SetActive(false);
+        hero.PopupInfoHero.SetActive(false);
         Host.AddResource("Prefabs/CanvasHero", canvas);
     }
 
