@@ -407,6 +407,7 @@ public class MapManager : MapBase
         ExpCollect = 0;
         LstMaterialCollect = Enumerable.Repeat(0, 50).ToList();
         BGController.Instance.ChangeBg();
+        IdMap = PlayerPrefs.GetInt("Idmap");
         NumBoxItem = DataController.Ins.LstLevelInfo[IdMap].NumBoxItem;
         NumBox = 0;
         NumEnemyMax = 0;
@@ -414,7 +415,6 @@ public class MapManager : MapBase
         LvDifficult = PlayerPrefs.GetInt("Difficult", 0);
         int num = UnityEngine.Random.Range(1, SoundController.Ins.Bg.Count);
         SoundController.Ins.PlayMusic(SoundController.Ins.Bg[num], 1.0f, true);
-        IdMap = PlayerPrefs.GetInt("Idmap");
         Player.SetActive(false);
         Laser.SetActive(false);
         CanvasController.Ins.ResetCanvas();
@@ -452,6 +452,7 @@ public class MapManager : MapBase
         Gun2Kill = 0;
         Bomb = 0;
         Revive = 0;
+        LstMissionLv.Clear();
         for (int i = 0; i < DataController.Ins.LstMisssionData.Count; i++)
         {
             if (DataController.Ins.LstMisssionData[i].Stage == Stage && DataController.Ins.LstMisssionData[i].Level == Level)
