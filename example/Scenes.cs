@@ -87,6 +87,7 @@ public static class Scenes
         home.LstImgDailyGift = Sprites("DailyGift", 5);
         home.ImgBtnDailyGift.gameObject.AddComponent<Button>();
         home.BtnChest.gameObject.AddComponent<Button>();
+        foreach (var go in new[] { home.BtnSkip, home.GroupRewardDaily, home.RewardGift, home.GroupBoxMaterial, home.BoxMaterial.gameObject, home.GroupBoxMatReward }) go.SetActive(false);
         Wake();
         return home;
     }

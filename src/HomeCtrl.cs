@@ -181,7 +181,7 @@ public class HomeCtrl : MonoBehaviour
 				break;
 
 			case 3:
-				int grenade = PlayerPrefs.GetInt("Grenade", 0);
+				int grenade = PlayerPrefs.GetInt("Grenade", 5);
 				grenade += num;
 				PlayerPrefs.SetInt("Grenade", grenade);
 				ImgGiftDaily.sprite = LstImgDailyGift[type - 1];
