@@ -1492,15 +1492,14 @@ public class PlayerCrl : MonoBehaviour
                 IsJump = false;
                 if (IsMove)
                 {
-                    // CancelInvoke drops every pending Invoke on this component, not only
-                    // Jumpdown.
-                    CancelInvoke();
+                    // Only the pending Jumpdown is dropped: a stun's EndStun must still run.
+                    CancelInvoke("Jumpdown");
                     Ske.state.ClearTrack(0);
                     PlayAnimation(global::PlayerConstant.AnimMove, true);
                 }
                 else
                 {
-                    CancelInvoke();
+                    CancelInvoke("Jumpdown");
                     Ske.state.ClearTrack(0);
                     _coroutineMove = StartCoroutine(PlayTwoAnimation(global::PlayerConstant.AnimJump3,global::PlayerConstant.AnimIdle,0.133f));
                 }
