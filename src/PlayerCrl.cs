@@ -227,6 +227,7 @@ public class PlayerCrl : MonoBehaviour
         Ske.skeleton.SetSkin("PL" + (IdPlayer+ 1));
         Ske.skeleton.SetToSetupPose();
         Ske.ClearState();
+        Ske.AnimationState.Event -= EventSkill;
         Ske.AnimationState.Event += EventSkill;
         SetAnimAim();
         TarGetAnim = Ske.Skeleton.FindBone("crosshare");

@@ -231,6 +231,7 @@ public class HeroStateTests : SceneTest
     public void ReviveBringsTheHeroBackAtItsCheckpointReloaded()
     {
         PlayerPrefs.SetInt("IdGun0", 1);
+        PlayerPrefs.SetInt("IdGun1", 2);
         Play(1);
         hero.NumNade = 0;
         hero.NumArmor0 = 3;
@@ -248,6 +249,9 @@ public class HeroStateTests : SceneTest
         Assert.Equal(1, map.Revive);
         Run(1);
         Assert.True(hero.IsGround);
+        hero.Ske.AnimationState.SetAnimation(4, "changeweapon", false);
+        hero.Ske.AnimationState.FireEvent(4, "atk 1");
+        Assert.Equal(1, hero.WeaponUsed);
         Assert.Empty(Host.Errors);
     }
 
