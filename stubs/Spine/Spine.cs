@@ -42,7 +42,6 @@ namespace Spine
     public class TrackEntry
     {
         public Animation Animation { get; internal set; }
-        public int TrackIndex { get; internal set; }
         public bool Loop;
         public float AttachmentThreshold, MixDuration, Delay;
     }
@@ -68,14 +67,14 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             if (animationName == null) throw new System.ArgumentNullException(nameof(animationName));
-            var entry = new TrackEntry { Animation = new Animation(animationName), TrackIndex = trackIndex, Loop = loop };
+            var entry = new TrackEntry { Animation = new Animation(animationName), Loop = loop };
             tracks[trackIndex] = entry;
             return entry;
         }
 
         /// <summary>Queues an empty animation after the current one; without timing data it never takes over here.</summary>
         public TrackEntry AddEmptyAnimation(int trackIndex, float mixDuration, float delay) =>
-            new TrackEntry { Animation = new Animation("<empty>"), TrackIndex = trackIndex, MixDuration = mixDuration, Delay = delay };
+            new TrackEntry { Animation = new Animation("<empty>"), MixDuration = mixDuration, Delay = delay };
 
         public void ClearTrack(int trackIndex) => tracks.Remove(trackIndex);
         internal void ClearTracks() => tracks.Clear();

@@ -85,7 +85,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T);
         public T GetComponentInChildren<T>() => transform.FindInChildren<T>();
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -183,7 +182,6 @@ namespace UnityEngine
             Host.invokes.Add(new Host.Invocation(this, methodName, Time.time + time, repeatRate));
         public void CancelInvoke() => Host.invokes.RemoveAll(i => i.target == (object)this);
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.target == (object)this && i.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -239,8 +237,6 @@ namespace UnityEngine
             position += new Vector3(translation.x * Mathf.Cos(a) - translation.y * Mathf.Sin(a),
                 translation.x * Mathf.Sin(a) + translation.y * Mathf.Cos(a), translation.z);
         }
-
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
         internal T FindInChildren<T>()
         {

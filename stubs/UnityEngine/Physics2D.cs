@@ -62,23 +62,19 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1;
-        public float mass = 1;
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.deltaTime / mass;
+            velocity += mode == ForceMode2D.Impulse ? force : force * Time.deltaTime;
     }
 
     public class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Transform transform => gameObject.transform;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
         public Transform transform => collider ? collider.transform : null;
-        public Vector2 point { get; internal set; }
         public static implicit operator bool(RaycastHit2D hit) => hit.collider;
     }
 
@@ -93,7 +89,7 @@ namespace UnityEngine
         // Each cast here has direction zero, so it is an overlap test at the origin.
         static RaycastHit2D[] Overlap(Vector2 origin, Vector2 half, float radius, int layerMask) =>
             Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Touches(c, origin, half, radius))
-                .Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
+                .Select(c => new RaycastHit2D { collider = c }).ToArray();
 
         static bool Touches(Collider2D c, Vector2 origin, Vector2 half, float radius)
         {
@@ -116,9 +112,9 @@ namespace UnityEngine
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance, int layerMask) =>
             Overlap(origin, Vector2.zero, radius, layerMask);
 
-        static bool Overlaps(Collider2D a, Collider2D b, float ay = 0)
+        static bool Overlaps(Collider2D a, Collider2D b)
         {
-            Vector2 ac = a.Center + new Vector2(0, ay), bc = b.Center;
+            Vector2 ac = a.Center, bc = b.Center;
             return Math.Abs(ac.x - bc.x) < a.Extents.x + b.Extents.x && Math.Abs(ac.y - bc.y) < a.Extents.y + b.Extents.y;
         }
 
@@ -160,7 +156,7 @@ namespace UnityEngine
                 contacts[body] = touching;
                 foreach (var c in touching)
                     if (before == null || !before.Contains(c))
-                        foreach (var mb in go.components.ToList()) Host.Send(mb, "OnCollisionEnter2D", new Collision2D { gameObject = c.gameObject, collider = c });
+                        foreach (var mb in go.components.ToList()) Host.Send(mb, "OnCollisionEnter2D", new Collision2D { gameObject = c.gameObject });
                 if (own == null) own = go.components.OfType<Collider2D>().FirstOrDefault(c => c.enabled);
                 if (own == null) continue;
                 foreach (var c in all)

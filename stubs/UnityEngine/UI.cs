@@ -18,8 +18,5 @@ namespace UnityEngine.UI
         public void SetNativeSize() => nativeSize = sprite ? (Vector2)sprite.bounds.size : Vector2.zero;
     }
 
-    public class Button : Behaviour
-    {
-        public bool interactable = true;
-    }
+    public class Button : Behaviour { }
 }
