@@ -151,6 +151,10 @@ public static class Scenes
         var grenade = pool.Nade.AddComponent<Grenade>();
         grenade.LayerEnemy = LayerMask.GetMask("enemy");
         grenade.LayerGround = LayerMask.GetMask("ground");
+        pool.MaterialPrefab = Trigger("Material", "material");
+        pool.MaterialPrefab.AddComponent<SpriteRenderer>().sprite = new Sprite("1", Vector2.one);
+        pool.MaterialPrefab.AddComponent<MaterialCs>();
+        pool.LstSpriteMaterial = Sprites("", 18);
 
         var canvas = Blank(Make<CanvasController>("CanvasController"));
         canvas.LstSpriteGun = Sprites("Gun", 6);
@@ -186,7 +190,7 @@ public static class Scenes
         for (int i = 0; i < 13; i++)
         {
             var enemy = Trigger("Enemy" + i, "enemy");
-            enemy.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 1.2f);
+            enemy.GetComponent<BoxCollider2D>().size = i == 12 ? new Vector2(1.2f, 3) : new Vector2(0.6f, 1.2f); // 12: the boss
             var parent = enemy.AddComponent<ParentEnemy>();
             parent.MaxHp = 100;
             parent.DmgE = 50;
@@ -200,7 +204,7 @@ public static class Scenes
             map.ObjsPrefab.Add(obj);
         }
         var item = Trigger("Item0", "item");
-        item.AddComponent<ItemCs>();
+        item.AddComponent<ItemCs>().IdItem = 7; // the map's item is the goal
         map.ItemsPrefab.Add(item);
         map.DecorPrefab.Add(Host.Prefab("Decor0"));
         map.DecorPrefab.Add(Host.Prefab("Decor1"));

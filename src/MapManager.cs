@@ -341,6 +341,13 @@ public class MapManager : MapBase
     {
         CreateNewLevel();
     }
+    float _timePlay;
+    void Update()
+    {
+        // The level's whole seconds of play, for the missions' time limits.
+        _timePlay += UnityEngine.Time.deltaTime;
+        Time = (int)_timePlay;
+    }
     public void CheckX2()
     {
         IsX2Exp = false;
@@ -412,6 +419,7 @@ public class MapManager : MapBase
         NumBox = 0;
         NumEnemyMax = 0;
         NumEnemy = 0;
+        Boss = null;
         LvDifficult = PlayerPrefs.GetInt("Difficult", 0);
         int num = UnityEngine.Random.Range(1, SoundController.Ins.Bg.Count);
         SoundController.Ins.PlayMusic(SoundController.Ins.Bg[num], 1.0f, true);
@@ -446,6 +454,7 @@ public class MapManager : MapBase
         NumEKill = 0;
         NumBKill = 0;
         Time = 0;
+        _timePlay = 0;
         PercentE = 0;
         Hp = 0;
         Gun1Kill = 0;
@@ -613,18 +622,46 @@ public class MapManager : MapBase
                     GetEnemy(EnemiesPrefab[11], GEnemies[11], objects[j].TilePosition + new Vector2(0, -1.5f));
                     break;
                 case 15://Boss DongBoss
-                    GetEnemy(EnemiesPrefab[12], GEnemies[12], objects[j].TilePosition + new Vector2(0, 1.5f));
+                    Boss = GetEnemy(EnemiesPrefab[12], GEnemies[12], objects[j].TilePosition + new Vector2(0, 1.5f));
                     break;
                 default:
                     break;
             }
         }
     }
-    public void GetEnemy(GameObject prefab, Transform group, Vector2 pos)
+    public ParentEnemy GetEnemy(GameObject prefab, Transform group, Vector2 pos)
     {
         GameObject obj;
         obj = GetObjInPool(prefab, group, pos).gameObject;
         obj.GetComponent<ParentEnemy>().Init();
+        return obj.GetComponent<ParentEnemy>();
+    }
+    /// <summary>
+    /// An enemy died at pos: while the level's plan has drops left, a material of a random planned id
+    /// appears there, and both counts go down.
+    /// </summary>
+    public void DropMaterial(Vector3 pos)
+    {
+        List<int> ids = new List<int>();
+        for (int i = 0; i < LstNumMatDrop.Count; i++)
+        {
+            if (LstNumMatDrop[i] > 0)
+            {
+                ids.Add(i);
+            }
+        }
+        if (NumEnemyMaterial <= 0 || ids.Count == 0)
+        {
+            return;
+        }
+        int id = ids[UnityEngine.Random.Range(0, ids.Count)];
+        NumEnemyMaterial--;
+        LstNumMatDrop[id]--;
+        GameObject mat = PoolManager.Ins.GetObj(PoolManager.Ins.MaterialPrefab, PoolManager.Ins.GMaterial, pos);
+        // MaterialCs reads its id from the sprite's name (id + 1) when it is enabled.
+        mat.SetActive(false);
+        mat.GetComponent<SpriteRenderer>().sprite = PoolManager.Ins.LstSpriteMaterial[id];
+        mat.SetActive(true);
     }
     /// <summary>
     /// Tạo Enemy đc đặt trên Object thiết lập vùng đi của Enemy

@@ -69,6 +69,7 @@ public class ParentEnemy : MonoBehaviour
             }
             MapManager.Ins.NumEnemy--;
             MapManager.Ins.CheckMisssion();
+            MapManager.Ins.DropMaterial(transform.position);
             gameObject.SetActive(false);
         }
     }

@@ -21,6 +21,12 @@ public class PoolManager : MonoBehaviour
     public List<Transform> GEffGun;
     public GameObject Nade;
     public Transform GNade;
+    /// <summary>
+    /// The material an enemy drops (MapManager.DropMaterial), with its sprites by material id.
+    /// </summary>
+    public GameObject MaterialPrefab;
+    public Transform GMaterial;
+    public List<Sprite> LstSpriteMaterial;
 
     private void Awake()
     {
@@ -74,6 +80,7 @@ public class PoolManager : MonoBehaviour
         groups.AddRange(GBullP);
         groups.AddRange(GEffGun);
         groups.Add(GNade);
+        groups.Add(GMaterial);
         foreach (Transform group in groups)
         {
             for (int i = 0; i < group.childCount; i++)

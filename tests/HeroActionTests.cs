@@ -69,9 +69,9 @@ public class HeroActionTests : SceneTest
         Assert.Equal(x, X);
         Assert.Equal(AnimIdle, Anim);
         Pad.BtnLeftDown();
-        Run(0.2f);
+        Run(1);
         Assert.True(Left);
-        Assert.True(X < x);
+        Assert.InRange(X, 0.7f, 0.77f); // the map's left wall ends at x 0.32
         Pad.BtnMoveUp();
 
         Place(12); // the wall starts at x 13.12
@@ -150,6 +150,22 @@ public class HeroActionTests : SceneTest
         int shots = Shots(0);
         Run(1);
         Assert.Equal(shots, Shots(0));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheBossShotDeadCountsForTheSecondStar()
+    {
+        Level();
+        Map.NumEKill = 5; // as if five were killed and a grenade thrown: the boss is what is missing
+        Map.Bomb = 1;
+        Place(12);
+        Pad.BtnFireDown();
+        Run(5);
+        Assert.True(Map.Boss.IsDie && !Map.Boss.gameObject.activeSelf);
+        Assert.Equal(1, Map.NumBKill);
+        Assert.Equal(6, Map.NumEKill);
+        Assert.True(Map.Star2);
         Assert.Empty(Host.Errors);
     }
 
@@ -278,19 +294,19 @@ public class HeroActionTests : SceneTest
         Assert.Equal(1000 - dmg, above.Hp);
         Assert.Equal(100, far.Hp);
 
-        Turn(-1); // none in front: box centre
+        Turn(-1); // none in front: box centre, past the map's left wall
         Pad.BtnGrenadeClick();
         Assert.Equal(Hero.PosCheckNade2.position, Hero.PosETar);
         Run(1.5f);
-        Assert.Equal(Hero.PosETar, Assert.Single(Pool.GNade.Cast<Transform>()).position);
-        Assert.Equal(2, Sounds(Snd.boom));
+        Assert.True(Assert.Single(Pool.GNade.Cast<Transform>()).position.x < 1);
+        Assert.Equal(1, Sounds(Snd.boom));
 
         Place(12); // enemy behind the wall: explodes on it
         near.transform.position = new Vector3(14.9f, -4.8f);
         Turn(1);
         Pad.BtnGrenadeClick();
         Run(1.5f);
-        Assert.Equal(2, Sounds(Snd.boom));
+        Assert.Equal(1, Sounds(Snd.boom));
         Assert.Equal(1000 - 2 * dmg, near.Hp);
 
         Pad.BtnGrenadeClick(); // none left

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +20,7 @@ public class HeroStateTests : SceneTest
         ui = CanvasController.Ins;
     }
 
-    // A drop's prefab: a trigger box on the layer.
+    // A trap's or enemy bullet's prefab: a trigger box on the layer.
     static GameObject Prefab(string layer)
     {
         var go = Host.Prefab(layer);
@@ -28,7 +29,7 @@ public class HeroStateTests : SceneTest
         return go;
     }
 
-    // A copy placed where the hero meets it.
+    // A copy placed where the hero meets it, as a drop would place it.
     GameObject Put(GameObject prefab, float dx = 0, float dy = 0.6f) =>
         Object.Instantiate(prefab, hero.transform.position + new Vector3(dx, dy), Quaternion.identity);
 
@@ -52,10 +53,10 @@ public class HeroStateTests : SceneTest
         Assert.True(value >= min && value <= max && value % 5 == 0, "rolled " + value);
 
     [Fact]
-    public void HealthItemOfTheMapHealsARolledPercentUpToMaxHp()
+    public void HealthItemHealsARolledPercentUpToMaxHp()
     {
         Play();
-        var item = map.GItems[0].GetChild(0).gameObject;
+        var item = Item(0, 1.6f);
         Bullet(810);
         Run(0.6f);
         Assert.Equal(200, hero.Hp);
@@ -125,19 +126,29 @@ public class HeroStateTests : SceneTest
     }
 
     [Fact]
-    public void MaterialIsCountedSavedAndCollected()
+    public void EnemyDeathDropsAPlannedMaterialThatTheHeroPicksUp()
     {
         Play();
-        var prefab = Prefab("material");
-        prefab.AddComponent<SpriteRenderer>().sprite = new Sprite("7", Vector2.one);
-        prefab.AddComponent<MaterialCs>();
-        var mat = Put(prefab);
-        Run(0.1f);
+        map.LstNumMatDrop = new List<int>(new int[18]);
+        map.LstNumMatDrop[6] = 1; // the plan: one Soul Stone
+        int left = map.NumEnemyMaterial;
+        PlayerInput.Ins.BtnFireDown();
+        Run(2.6f);
+        var mat = Assert.Single(PoolManager.Ins.GMaterial.Cast<Transform>()).gameObject;
+        Assert.True(mat.activeSelf && mat.GetComponent<MaterialCs>().Id == 6);
+        Assert.Equal(new Vector3(4.16f, -4.8f), mat.transform.position);
+        Assert.True(map.NumEnemyMaterial == left - 1 && map.LstNumMatDrop[6] == 0);
+        PlayerInput.Ins.BtnFireUp();
+        PlayerInput.Ins.BtnRightDown();
+        Run(1);
         Assert.False(mat.activeSelf);
         Assert.Equal(1, DataController.Ins.LstNumMat[6]);
         Assert.Equal(1, JsonUtility.FromJson<SaveList<int>>(PlayerPrefs.GetString("NumMaterial")).Items[6]);
         Assert.Equal(1, map.LstMaterialCollect[6]);
         Assert.Equal(new[] { S.icsoul }, Sounds.FindAll(c => c == S.icsoul || c == S.icmaterial));
+
+        map.GEnemies[1].GetChild(0).GetComponent<ParentEnemy>().BullPlayerHit(1000); // nothing left in the plan
+        Assert.False(Assert.Single(PoolManager.Ins.GMaterial.Cast<Transform>()).gameObject.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
@@ -256,7 +267,7 @@ public class HeroStateTests : SceneTest
     }
 
     [Fact]
-    public void GoalItemWinsKeepingStarsAndCoinsForTheHomeStarChest()
+    public void WalkingToTheGoalWinsKeepingStarsAndCoinsForTheHomeStarChest()
     {
         PlayerPrefs.SetInt("First", 1);
         PlayerPrefs.SetInt("Coin", 100);
@@ -268,18 +279,22 @@ public class HeroStateTests : SceneTest
                     e.GetComponent<ParentEnemy>().BullPlayerHit(1000);
         map.CoinCollect = 40;
         PlayerInput.Ins.BtnRightDown();
-        Item(7, 0.3f);
-        Run(0.1f);
+        for (int i = 0; i < 600 && !hero.IsWin; i++)
+        {
+            if (i % 25 == 0) PlayerInput.Ins.BtnJumpClick(); // hops over the wall
+            Run(0.02f);
+        }
         Assert.True(hero.IsWin);
         float x = hero.transform.position.x;
-        Run(2.3f);
+        Assert.True(x > 17.5f);
+        Run(2.4f);
         Assert.Equal(x, hero.transform.position.x);
         Assert.False(ui.PanelWin.activeSelf);
         Run(0.2f);
         Assert.True(ui.PanelWin.activeSelf);
         Assert.False(hero.gameObject.activeSelf);
         Assert.Equal("40", ui.TxtCoinWin.text);
-        Assert.Equal("3/5", ui.TxtKillWin.text);
+        Assert.Equal("3/11", ui.TxtKillWin.text);
         Assert.True(ui.LstStarWin[0].activeSelf);
         Assert.False(ui.LstStarWin[1].activeSelf);
         Assert.Equal(140, PlayerPrefs.GetInt("Coin"));

@@ -30,24 +30,25 @@ public class LevelTests : SceneTest
         Assert.Equal("MapView1(Clone)", map.LvView.name);
         Assert.Equal(DataController.Ins.LstLevelInfo[1].NumBoxItem, map.NumBoxItem);
 
-        Assert.Equal(new[] { 2, 2, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0 }, Active(map.GEnemies));
+        Assert.Equal(new[] { 4, 5, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 1 }, Active(map.GEnemies));
+        Assert.Same(map.GEnemies[12].GetChild(0).GetComponent<ParentEnemy>(), map.Boss);
         Near(6.4f, -4.48f, map.GEnemies[1].GetChild(0).localPosition);
         var area = map.GEnemies[8].GetChild(0).GetComponent<ParentEnemy>();
         Near(5.12f, -2.56f, area.transform.localPosition);
         Near(7.68f, -3.2f, area.LstPoints[2]);
         Assert.All(map.GEnemies.SelectMany(g => g.Cast<Transform>()), e => Assert.Equal(100, e.GetComponent<ParentEnemy>().Hp));
-        Assert.True(map.NumEnemy == 5 && map.NumEnemyMax == 5 && map.NumEnemyMaterial == 2);
+        Assert.True(map.NumEnemy == 11 && map.NumEnemyMax == 11 && map.NumEnemyMaterial == 5);
 
         var cols = map.GCollider.Cast<Transform>().Select(t => t.gameObject).ToList();
-        Assert.Equal(new[] { "ground", "ground", "xuyen" }, cols.Select(c => c.name));
+        Assert.Equal(new[] { "ground", "ground", "ground", "xuyen" }, cols.Select(c => c.name));
         Assert.All(cols, c => Assert.True(c.activeSelf && c.tag == "ground" && c.layer == LayerMask.NameToLayer("ground")));
         Near(12.8f, -3.84f, cols[1].transform.localPosition);
-        Assert.True(cols[2].GetComponent<PolygonCollider2D>().usedByEffector && cols[2].GetComponent<PlatformEffector2D>().surfaceArc == 50);
+        Assert.True(cols[3].GetComponent<PolygonCollider2D>().usedByEffector && cols[3].GetComponent<PlatformEffector2D>().surfaceArc == 50);
 
         var box = map.GObjs[0].GetChild(0).GetComponent<BoxItem>();
         Assert.True(box.IsConfig && box.IdItem == 1 && box.NumItem == 2 && box.LstPoints.Count == 4 && map.NumBox == 1);
         Near(17.92f, -4.58f, map.GObjs[9].GetChild(0).localPosition);
-        Near(2.56f, -4.48f, map.GItems[0].GetChild(0).localPosition);
+        Near(18.56f, -4.48f, map.GItems[0].GetChild(0).localPosition);
         Near(0.64f, -4.83f, map.GDecor[1].GetChild(0).localPosition);
         Assert.Equal(new[] { 1, 1, 1, 1 }, Active(new[] { map.GObjs[0], map.GObjs[9], map.GItems[0], map.GDecor[1] }));
 
@@ -81,7 +82,9 @@ public class LevelTests : SceneTest
         PoolManager.Ins.CreatEffNew(1, Vector3.zero);
         var eff = PoolManager.Ins.GEff[1].GetChild(0).gameObject;
         var enemy = map.GEnemies[0].GetChild(0).GetComponent<ParentEnemy>();
+        map.LstNumMatDrop[0] = 1;
         enemy.BullPlayerHit(1000);
+        var mat = PoolManager.Ins.GMaterial.GetChild(0).gameObject;
         var view = map.LvView;
 
         map.CreateNewLevel();
@@ -91,19 +94,20 @@ public class LevelTests : SceneTest
         Assert.Equal(all, pools.Select(g => g.childCount));
         Assert.Equal(active, Active(pools));
         Assert.True(enemy.gameObject.activeSelf && !enemy.IsDie && enemy.Hp == enemy.MaxHp);
-        Assert.True(map.NumEnemy == 5 && map.NumEnemyMax == 5 && map.NumEKill == 0);
-        Assert.False(eff.activeSelf);
+        Assert.True(map.NumEnemy == 11 && map.NumEnemyMax == 11 && map.NumEKill == 0);
+        Assert.False(eff.activeSelf || mat.activeSelf);
         PoolManager.Ins.CreatEffNew(1, Vector3.zero);
         Assert.True(eff.activeSelf && PoolManager.Ins.GEff[1].childCount == 1);
 
-        // The next level (on the same map file): its first mission asks 5 kills, so 3 earn no star.
-        Host.AddResource("Maps/Map1-2", Resources.Load("Maps/Map1-1"));
+        // The next level (Map1-1 without its boss): its first mission asks 5 kills, so 3 earn no star.
+        Host.AddResource("Maps/Map1-2", new TextAsset(Resources.Load<TextAsset>("Maps/Map1-1").text.Replace(",20,", ",0,")));
         PlayerPrefs.SetInt("Level", 2);
         map.CreateNewLevel();
         Run(0.1f);
         Kill(map, 3);
         Assert.Equal(3, map.NumEKill);
         Assert.False(map.Star1);
+        Assert.Null(map.Boss);
         Assert.Empty(Host.Errors);
     }
 
@@ -140,6 +144,28 @@ public class LevelTests : SceneTest
         map.NumEKill = 0;
         map.CheckMisssion();
         Assert.True(map.Star1 && map.Star2 && map.Star3);
+    }
+
+    [Fact]
+    public void TimeMissionIsMissedAfterItsLimitAndTheClockRestartsWithTheLevel()
+    {
+        var map = Scenes.Game();
+        var mission = DataController.Ins.LstMisssionData[0];
+        mission.NumE = 1;
+        mission.Time = 3; // the first mission: a kill within 3 s
+        Run(2);
+        PlayerInput.Ins.BtnFireDown();
+        Run(2.6f);
+        Assert.Equal(1, map.NumEKill);
+        Assert.False(map.Star1);
+
+        map.CreateNewLevel();
+        Run(0.1f);
+        PlayerInput.Ins.BtnFireDown();
+        Run(2.6f);
+        Assert.Equal(1, map.NumEKill);
+        Assert.True(map.Star1);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -32,13 +32,13 @@ public class StartTests : SceneTest
             hero.transform.position.y, 2);
         Assert.Equal(1.28f, hero.transform.position.x, 2);
         Assert.Equal(hero.CheckPointPos.x, hero.transform.position.x, 2);
-        Assert.Equal(5, map.NumEnemyMax);
-        Assert.Equal(5, map.NumEnemy);
+        Assert.Equal(11, map.NumEnemyMax);
+        Assert.Equal(11, map.NumEnemy);
         int live = 0;
         foreach (var group in map.GEnemies)
             foreach (Transform enemy in group)
                 if (enemy.gameObject.activeSelf) live++;
-        Assert.Equal(5, live);
+        Assert.Equal(11, live);
         var bounds = Camera.main.GetComponent<Com.LuisPedroFonseca.ProCamera2D.ProCamera2DNumericBoundaries>();
         Assert.Equal(map.Map.Right + 0.32f, bounds.RightBoundary, 3);
         Assert.Equal(map.Map.Bottom - 0.32f, bounds.BottomBoundary, 3);
