@@ -21,5 +21,6 @@ public class GetDataGoogleSheet : MonoBehaviour
         {
             Debug.Log(rowData[i]);
         }
+        data.Dispose();
     }
 }

@@ -55,8 +55,8 @@ public class Grenade : MonoBehaviour
         float x1 = targetPos.x;
         float dist = x1 - x0;
         float nextX = Mathf.MoveTowards(transform.position.x, x1, speed * Time.deltaTime);
-        float baseY = Mathf.Lerp(startPos.y, targetPos.y, (nextX - x0) / dist);
-        float arc = arcHeight * (nextX - x0) * (nextX - x1) / (-0.25f * dist * dist);
+        float baseY = Mathf.Lerp(startPos.y, targetPos.y, dist == 0 ? 1 : (nextX - x0) / dist);
+        float arc = dist == 0 ? 0 : arcHeight * (nextX - x0) * (nextX - x1) / (-0.25f * dist * dist);
         nextPos = new Vector3(nextX, baseY + arc, transform.position.z);
 
         transform.rotation = LookAt2D(nextPos - transform.position);

@@ -126,6 +126,7 @@ public class HackCs : MonoBehaviour
             LvGun2 ++;
         }
         DataController.Ins.LstGunsPP[IdGun2].Level = LvGun2;
+        DataController.Ins.SaveDataGuns();
         SetInfoSlot();
     }
     public void BtnBtnDownLvSlot2()
@@ -139,6 +140,7 @@ public class HackCs : MonoBehaviour
             LvGun2--;
         }
         DataController.Ins.LstGunsPP[IdGun2].Level = LvGun2;
+        DataController.Ins.SaveDataGuns();
         SetInfoSlot();
     }
     

@@ -161,6 +161,10 @@ public class HeroController : MonoBehaviour
         }
 
 
+        // An earlier showing's pulses stop first, so they neither stack nor tint the hidden bars.
+        ProgressHpNext.DOKill();
+        ProgressSpeedNext.DOKill();
+        ProgressArmorNext.DOKill();
         if (DataController.Ins.LstPlayersPP[id].Level < 50) {
             ProgressHpNext.color = ColorStarMin;
             // Yoyo with -1 loops pulses the next-level bar between the two colors until the tween

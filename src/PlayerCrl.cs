@@ -982,9 +982,9 @@ public class PlayerCrl : MonoBehaviour
             {
                 if (hit.collider.GetComponent<ParentEnemy>() != null && !hit.collider.GetComponent<ParentEnemy>().IsDie && !hit.collider.GetComponent<ParentEnemy>().NoHitPlayer)
                 {
-                    // Contact damage is reduced by Defend with no lower limit. DmgE 30 and Defend
-                    // 10 deal 20, while DmgE 5 and Defend 10 pass -5, which raises Hp.
-                    EnemyHit(hit.collider.GetComponent<ParentEnemy>().DmgE - Defend);
+                    // Contact damage is reduced by Defend down to 0. DmgE 30 and Defend 10 deal 20,
+                    // while DmgE 5 and Defend 10 deal 0.
+                    EnemyHit(Mathf.Max(0, hit.collider.GetComponent<ParentEnemy>().DmgE - Defend));
                 }
                 
                 
@@ -999,7 +999,7 @@ public class PlayerCrl : MonoBehaviour
         {
             if (!NoHit)
             {
-                EnemyHit(hit.collider.GetComponent<BulletE>().Dmg - Defend);
+                EnemyHit(Mathf.Max(0, hit.collider.GetComponent<BulletE>().Dmg - Defend));
             }
             // The bullet is removed even during NoHit, so invulnerability absorbs it.
             hit.collider.gameObject.SetActive(false);

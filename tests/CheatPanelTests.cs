@@ -58,7 +58,7 @@ public class CheatPanelTests : SceneTest
     }
 
     [Fact]
-    public void GunLevelsStayIn1To10AndSlot1Saves()
+    public void GunLevelsStayIn1To10AndBothSlotsSave()
     {
         var h = Open(0, 2);
         D.LstGunsPP[0].Level = 9;
@@ -70,7 +70,7 @@ public class CheatPanelTests : SceneTest
         Assert.Equal(1, D.LstGunsPP[2].Level);
         h.BtnUpLvSlot2();
         Assert.Equal("2", h.TxtLvGun2.text);
-        Assert.False(PlayerPrefs.HasKey("DataGuns"));
+        Assert.Equal(2, SavedGun(2));
         h.BtnUpLvSlot1();
         h.BtnUpLvSlot1();
         Assert.Equal("10", h.TxtLvGun1.text);

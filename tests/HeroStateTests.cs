@@ -174,6 +174,14 @@ public class HeroStateTests : SceneTest
         Run(0.02f);
         Assert.False(absorbed.activeSelf || bullet.activeSelf);
         Assert.Equal(820, hero.Hp);
+        // Below the armour a hit takes nothing and heals nothing.
+        Run(0.5f);
+        Bullet(5);
+        Run(0.5f);
+        enemy.GetComponent<ParentEnemy>().DmgE = 5;
+        enemy.SetActive(true);
+        Run(0.02f);
+        Assert.Equal(820, hero.Hp);
         Assert.Empty(Host.Errors);
     }
 

@@ -80,7 +80,7 @@ namespace UnityEngine
 
     /// <summary>An HTTP GET. UNITY_WWW_HOST (e.g. http://127.0.0.1:8099) replaces the URL's scheme and
     /// host; without it the download fails at once and nothing is contacted.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         volatile bool finished;
         string body = "";
@@ -109,6 +109,9 @@ namespace UnityEngine
                 finished = true;
             });
         }
+
+        /// <summary>Lets go of the downloaded text.</summary>
+        public void Dispose() => body = "";
     }
 
     /// <summary>The leaderboard service is not rebuilt: each board's best score is kept in memory and logged.</summary>
