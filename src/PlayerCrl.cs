@@ -196,7 +196,7 @@ public class PlayerCrl : MonoBehaviour
         
         SetAnimAim();
         TarGetAnim = Ske.Skeleton.FindBone("crosshare");
-        PlayAnimation(global::PlayerConstant.AnimIdle,true);
+        PlayAnimation(PlayerConstant.AnimIdle,true);
         ChangeAnimGun(idw1);  
         ChangeInfoGun(idw1);
         IsMelee2 = false;
@@ -232,8 +232,7 @@ public class PlayerCrl : MonoBehaviour
         SetAnimAim();
         TarGetAnim = Ske.Skeleton.FindBone("crosshare");
         int idw1 = PlayerPrefs.GetInt("IdGun0",0);
-        int idw2 = PlayerPrefs.GetInt("IdGun1",-1);
-        PlayAnimation(global::PlayerConstant.AnimIdle,true);
+        PlayAnimation(PlayerConstant.AnimIdle,true);
         ChangeAnimGun(idw1);  
         ChangeInfoGun(idw1);
         _playerInput.ResetInput();
@@ -293,7 +292,7 @@ public class PlayerCrl : MonoBehaviour
         }
         
         TarGetAnim = Ske.Skeleton.FindBone("crosshare");
-        PlayAnimation(global::PlayerConstant.AnimIdle,true);
+        PlayAnimation(PlayerConstant.AnimIdle,true);
         ChangeAnimGun(idw1);  
         ChangeInfoGun(idw1);
         NoHit = false;
@@ -314,7 +313,7 @@ public class PlayerCrl : MonoBehaviour
     public void SetAnimAim()
     {
         Ske.gameObject.SetActive(true);
-        Ske.AnimationState.SetAnimation(1,global::PlayerConstant.AnimAim,false);
+        Ske.AnimationState.SetAnimation(1,PlayerConstant.AnimAim,false);
     }
     void Update()
     {
@@ -426,15 +425,15 @@ public class PlayerCrl : MonoBehaviour
         }
         // Only items already in last frame's set are updated. An item turns IsMagnet true on its
         // second straight frame inside the box, and false on the first frame after it leaves.
-        foreach (var VARIABLE in hsItems)
+        foreach (var item in hsItems)
         {
-            if (hs.Contains(VARIABLE))
+            if (hs.Contains(item))
             {
-                VARIABLE.IsMagnet = true;
+                item.IsMagnet = true;
             }
             else
             {
-                VARIABLE.IsMagnet = false;
+                item.IsMagnet = false;
             }
         }
         // The current set becomes the baseline for the next frame.
@@ -537,7 +536,7 @@ public class PlayerCrl : MonoBehaviour
                     {
                         IsWin = true;
                         CanvasController.Ins.ResetBtnControl();
-                        PlayAnimation(global::PlayerConstant.AnimIdle,true);
+                        PlayAnimation(PlayerConstant.AnimIdle,true);
                         _playerInput.ResetInput();
                         StartCoroutine(ShowWin());
                     }
@@ -612,7 +611,6 @@ public class PlayerCrl : MonoBehaviour
     {
         int PMIN = DataController.Ins.LstItemInfo[id].ParamMin;
         int PMAX = DataController.Ins.LstItemInfo[id].ParamMax;
-        int Param = 0;
         int ParamInd;
         // Int Random.Range excludes its upper bound, hence PMAX + 1. The roll repeats until it is
         // a multiple of 5, so 12..27 yields only 15, 20 or 25. A range with no multiple of 5, such
@@ -622,8 +620,7 @@ public class PlayerCrl : MonoBehaviour
             ParamInd = Random.Range(PMIN, PMAX + 1);
         } while (ParamInd % 5 != 0);
 
-        Param = ParamInd;
-        return Param;
+        return ParamInd;
     }
     public void CheckAttackEnemy()
     {
@@ -692,7 +689,7 @@ public class PlayerCrl : MonoBehaviour
             IsMelee = false;
             if (IsMove)
             {
-                PlayAnimation(global::PlayerConstant.AnimMove,true);
+                PlayAnimation(PlayerConstant.AnimMove,true);
             }
             else
             {
@@ -735,7 +732,6 @@ public class PlayerCrl : MonoBehaviour
         {
             float closestDistanceSqr = Mathf.Infinity;
             Vector3 currentPosition = transform.position;
-            var listBomb = new List<Transform>();
             foreach (var hit in hits)
             {
                 // Tính khoảng cách từ enemy tới Player và tìm khoảng cách nhỏ nhất
@@ -765,10 +761,9 @@ public class PlayerCrl : MonoBehaviour
     {
         Transform bestTarget = null;
         float closestDistanceSqr = Mathf.Infinity;
-        Vector3 currentPosition = fromThis;
         foreach(Transform potentialTarget in enemies)
         {
-            Vector3 directionToTarget = potentialTarget.position - currentPosition;
+            Vector3 directionToTarget = potentialTarget.position - fromThis;
             float dSqrToTarget = directionToTarget.sqrMagnitude;
             if(dSqrToTarget < closestDistanceSqr)
             {
@@ -798,11 +793,11 @@ public class PlayerCrl : MonoBehaviour
         MapManager.Ins.CheckMisssion();
         
         IsAtkBomb = true;
-        TrackEntry tr = Ske.AnimationState.SetAnimation(5,global::PlayerConstant.AnimBomb,false);
+        TrackEntry tr = Ske.AnimationState.SetAnimation(5,PlayerConstant.AnimBomb,false);
         tr.AttachmentThreshold = 1;
         tr.MixDuration = 0;
-        var trccc = Ske.state.AddEmptyAnimation(5, 0.5f, 0.1f);
-        trccc.AttachmentThreshold = 1;
+        var trEmpty = Ske.state.AddEmptyAnimation(5, 0.5f, 0.1f);
+        trEmpty.AttachmentThreshold = 1;
         
         yield return new WaitForSeconds(0.09175f);
         GameObject newbull =  PoolManager.Ins.GetObj(PoolManager.Ins.Nade, PoolManager.Ins.GNade, Vector2.zero);
@@ -1080,11 +1075,11 @@ public class PlayerCrl : MonoBehaviour
         bool isloop = Ske.loop;
         NoHit = true;
         CanvasController.Ins.PlayerHit();
-        var tr = Ske.AnimationState.SetAnimation(6, global::PlayerConstant.AnimHit1,false);
+        var tr = Ske.AnimationState.SetAnimation(6, PlayerConstant.AnimHit1,false);
         tr.AttachmentThreshold = 1;
         tr.MixDuration = 1.067f;
-        var trccc = Ske.state.AddEmptyAnimation(6, 1.067f, 0.5f);
-        trccc.AttachmentThreshold = 1;
+        var trEmpty = Ske.state.AddEmptyAnimation(6, 1.067f, 0.5f);
+        trEmpty.AttachmentThreshold = 1;
         yield return new WaitForSeconds(1.067f);
         PlayAnimation(nameAnim,isloop);
         NoHit = false;
@@ -1095,11 +1090,11 @@ public class PlayerCrl : MonoBehaviour
         bool isloop = Ske.loop;
         NoHit = true;
         CanvasController.Ins.PlayerHit();
-        TrackEntry trackEntry = Ske.AnimationState.SetAnimation(6, global::PlayerConstant.AnimHit, false);
+        TrackEntry trackEntry = Ske.AnimationState.SetAnimation(6, PlayerConstant.AnimHit, false);
         trackEntry.AttachmentThreshold = 1;
         trackEntry.MixDuration = 0.267f;
-        var trccc = Ske.state.AddEmptyAnimation(6, 0.267f, 0f);
-        trccc.AttachmentThreshold = 1;
+        var trEmpty = Ske.state.AddEmptyAnimation(6, 0.267f, 0f);
+        trEmpty.AttachmentThreshold = 1;
         yield return new WaitForSeconds(0.267f);
         PlayAnimation(nameAnim,isloop);
         yield return new WaitForSeconds(0.2f);
@@ -1144,9 +1139,7 @@ public class PlayerCrl : MonoBehaviour
             if (magazine <= 0) return;
         }
         
-        string shootAction = null;
-
-        shootAction = global::PlayerConstant.AnimShootShort;
+        string shootAction = PlayerConstant.AnimShootShort;
         
         // Burst fire: DeltaDelay counts down every frame in CheckAttackEnemy. Once it reaches
         // zero, shots come at most one per Firerate seconds (strictly more than). After Numbull
@@ -1158,11 +1151,11 @@ public class PlayerCrl : MonoBehaviour
             if (currentTime - lastShootTime > Firerate)
             {
                 lastShootTime = currentTime;
-                var trcc = Ske.AnimationState.SetAnimation(2, shootAction, false);
-                trcc.AttachmentThreshold = 1;
-                trcc.MixDuration = 0;
-                var trccc = Ske.state.AddEmptyAnimation(2, 0.5f, 0.1f);
-                trccc.AttachmentThreshold = 1;
+                var tr = Ske.AnimationState.SetAnimation(2, shootAction, false);
+                tr.AttachmentThreshold = 1;
+                tr.MixDuration = 0;
+                var trEmpty = Ske.state.AddEmptyAnimation(2, 0.5f, 0.1f);
+                trEmpty.AttachmentThreshold = 1;
                 SoundController.Ins.PlaySound(SoundController.Ins.LstSoundWeapon[idw]);
                 if (!_playerInput.IsShootUp)
                 {
@@ -1241,9 +1234,7 @@ public class PlayerCrl : MonoBehaviour
             
         }
         
-        string shootAction = null;
-
-        shootAction = global::PlayerConstant.AnimCanchien;
+        string shootAction = PlayerConstant.AnimCanchien;
 
         if(DeltaDelay <= 0)
         {
@@ -1251,11 +1242,11 @@ public class PlayerCrl : MonoBehaviour
             if (currentTime - lastShootTime > Firerate)
             {
                 lastShootTime = currentTime;
-                var trcc = Ske.AnimationState.SetAnimation(3, shootAction, false);
-                trcc.AttachmentThreshold = 1;
-                trcc.MixDuration = 0.5f;
-                var trccc = Ske.state.AddEmptyAnimation(3, 0.533f, 0f);
-                trccc.AttachmentThreshold = 1;
+                var tr = Ske.AnimationState.SetAnimation(3, shootAction, false);
+                tr.AttachmentThreshold = 1;
+                tr.MixDuration = 0.5f;
+                var trEmpty = Ske.state.AddEmptyAnimation(3, 0.533f, 0f);
+                trEmpty.AttachmentThreshold = 1;
                 SoundController.Ins.PlaySound(SoundController.Ins.LstSoundWeapon[idw]);
                 DeltaNumbull -= 1;
                 if (DeltaNumbull <= 0)
@@ -1278,11 +1269,9 @@ public class PlayerCrl : MonoBehaviour
         yield return new WaitForSeconds(0.533f);
         int idw1  = PlayerPrefs.GetInt("IdGun0",0);
         int idw2  = PlayerPrefs.GetInt("IdGun1",-1);
-        RaycastHit2D[] hit = new RaycastHit2D[0];
-       
         // Every enemy collider in a 3 x 2 box around the hero takes the hit. Each one is expected
         // to carry a ParentEnemy component.
-        hit = Physics2D.BoxCastAll(transform.position, new Vector2(3, 2), 1, Vector2.zero, 1f, LayerEnemy);
+        RaycastHit2D[] hit = Physics2D.BoxCastAll(transform.position, new Vector2(3, 2), 1, Vector2.zero, 1f, LayerEnemy);
 
         for (int i = 0; i < hit.Length; i++)
         {
@@ -1302,9 +1291,7 @@ public class PlayerCrl : MonoBehaviour
     public IEnumerator HitMelee2Routine(float dmg)
     {
         yield return new WaitForSeconds(0.1835f);
-        RaycastHit2D[] hit = new RaycastHit2D[0];
-       
-        hit = Physics2D.BoxCastAll(transform.position, new Vector2(3, 2), 1, Vector2.zero, 1f, LayerEnemy);
+        RaycastHit2D[] hit = Physics2D.BoxCastAll(transform.position, new Vector2(3, 2), 1, Vector2.zero, 1f, LayerEnemy);
 
         for (int i = 0; i < hit.Length; i++)
         {
@@ -1450,7 +1437,7 @@ public class PlayerCrl : MonoBehaviour
         {
             StopCoroutine(_coroutineMove);
         }
-	    PlayAnimation(global::PlayerConstant.AnimMove,true);
+	    PlayAnimation(PlayerConstant.AnimMove,true);
     }
 
     public float JumpForce1 = 9f;
@@ -1463,7 +1450,7 @@ public class PlayerCrl : MonoBehaviour
         if (_countjump == 1)
         {
             IsJump = true;
-            PlayAnimation(global::PlayerConstant.AnimJump1,false);
+            PlayAnimation(PlayerConstant.AnimJump1,false);
             // Zeroing velocity first makes every jump the same height, whatever the vertical speed
             // was.
             _rigd.velocity = Vector2.zero;
@@ -1475,7 +1462,7 @@ public class PlayerCrl : MonoBehaviour
 
     void Jumpdown()
     {
-        PlayAnimation(global::PlayerConstant.AnimJump2,false);
+        PlayAnimation(PlayerConstant.AnimJump2,false);
     }
 
     private void OnCollisionEnter2D(Collision2D collision2d)
@@ -1496,13 +1483,13 @@ public class PlayerCrl : MonoBehaviour
                     // Only the pending Jumpdown is dropped: a stun's EndStun must still run.
                     CancelInvoke("Jumpdown");
                     Ske.state.ClearTrack(0);
-                    PlayAnimation(global::PlayerConstant.AnimMove, true);
+                    PlayAnimation(PlayerConstant.AnimMove, true);
                 }
                 else
                 {
                     CancelInvoke("Jumpdown");
                     Ske.state.ClearTrack(0);
-                    _coroutineMove = StartCoroutine(PlayTwoAnimation(global::PlayerConstant.AnimJump3,global::PlayerConstant.AnimIdle,0.133f));
+                    _coroutineMove = StartCoroutine(PlayTwoAnimation(PlayerConstant.AnimJump3,PlayerConstant.AnimIdle,0.133f));
                 }
             }
             
@@ -1539,7 +1526,7 @@ public class PlayerCrl : MonoBehaviour
 
     IEnumerator RoutineDie()
     {
-        PlayAnimation(global::PlayerConstant.AnimDie,false);
+        PlayAnimation(PlayerConstant.AnimDie,false);
         SoundController.Ins.PlaySound(SoundController.Ins.pldie);
         yield return new WaitForSeconds(2);
         // On map 0 a death shows the win screen instead of the continue screen.
