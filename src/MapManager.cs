@@ -631,8 +631,7 @@ public class MapManager : MapBase
     }
     public ParentEnemy GetEnemy(GameObject prefab, Transform group, Vector2 pos)
     {
-        GameObject obj;
-        obj = GetObjInPool(prefab, group, pos).gameObject;
+        GameObject obj = GetObjInPool(prefab, group, pos);
         obj.GetComponent<ParentEnemy>().Init();
         return obj.GetComponent<ParentEnemy>();
     }
@@ -690,8 +689,7 @@ public class MapManager : MapBase
     }
     public void GetColEne(GameObject prefab, Transform group, Vector2 pos, List<Vector3> lstPoint, ObjectInfor enemy)
     {
-        GameObject obj;
-        obj = GetObjInPool(prefab, group, pos).gameObject;
+        GameObject obj = GetObjInPool(prefab, group, pos);
         obj.GetComponent<ParentEnemy>().LstPoints = lstPoint;
         obj.GetComponent<ParentEnemy>().Init();
     }
@@ -729,8 +727,7 @@ public class MapManager : MapBase
     }
     public void GetColObj(GameObject prefab, Transform group, Vector2 pos, List<Vector3> lstPoint, ObjectInfor item)
     {
-        GameObject obj;
-        obj = GetObjInPool(prefab, group, pos).gameObject;
+        GameObject obj = GetObjInPool(prefab, group, pos);
         obj.GetComponent<ParentObj>().LstPoints = lstPoint;
         if (int.Parse(item.GetProperty<string>("id")) == 0)
         {
@@ -926,7 +923,6 @@ public class MapManager : MapBase
     {
         foreach (ObjectInfor polygon in objects)
         {
-            List<Vector2> p = new List<Vector2>();
             GameObject checkpolygon = null;
             PolygonCollider2D checkcol = null;
             if (polygon.GetProperty<string>("xuyen") != null)
@@ -984,7 +980,7 @@ public class MapManager : MapBase
                 }
             }
             checkpolygon.transform.SetParent(GCollider);
-            checkcol.points = (p.Count == 0 ? polygon.Points : p).ToArray();
+            checkcol.points = polygon.Points.ToArray();
             checkpolygon.transform.localPosition = polygon.Position;
         }
     }
@@ -1000,15 +996,14 @@ public class MapManager : MapBase
             if (!_t.gameObject.activeSelf)
             {
                 obj = _t.gameObject;
-                obj.gameObject.SetActive(true);
+                obj.SetActive(true);
                 break;
             }
         }
         if (obj == null)
         {
-            obj = Instantiate(prefab).gameObject;
+            obj = Instantiate(prefab);
             obj.transform.SetParent(group);
-            obj.name = obj.name;
         }
         obj.transform.localPosition = pos;
         if (obj.GetComponent<Boxfly3>() != null)
