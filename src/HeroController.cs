@@ -72,9 +72,8 @@ public class HeroController : MonoBehaviour
 
         List<WeaponInfo> LstGun1 = GetInfoGun(idGun1);
         List<WeaponInfo> LstGun2 = GetInfoGun(idGun2);
-        float damage1 = 0;
+        float damage1 = LstGun1[DataController.Ins.LstGunsPP[idGun1].Level - 1].Damage;
         float damage2 = 0;
-        damage1 = LstGun1[DataController.Ins.LstGunsPP[idGun1].Level - 1].Damage;
         if (idGun2 != -1) damage2 = LstGun2[DataController.Ins.LstGunsPP[idGun2].Level - 1].Damage;
         // Power is the plain sum, truncated to int: for example hp 1200 + speed 5 + def 30 +
         // damage 80.6 + 0 gives 1315.
@@ -169,15 +168,15 @@ public class HeroController : MonoBehaviour
             ProgressHpNext.color = ColorStarMin;
             // Yoyo with -1 loops pulses the next-level bar between the two colors until the tween
             // is killed.
-            ProgressHpNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo); ;
+            ProgressHpNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
 
           
             ProgressSpeedNext.color = ColorStarMin;
-            ProgressSpeedNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo); ;
+            ProgressSpeedNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
 
           
             ProgressArmorNext.color = ColorStarMin;
-            ProgressArmorNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo); ;
+            ProgressArmorNext.DOColor(ColorStarMax, 0.3f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Yoyo);
         }
 
         else {
@@ -327,18 +326,18 @@ public class HeroController : MonoBehaviour
     /// short.
     /// </summary>
     public void BtnUpgradeGemClick() {
-        int CoinNow = PlayerPrefs.GetInt("Gem");
-        int Coin = PlayerPickInfo[DataController.Ins.LstPlayersPP[IdHeroPick].Level].GemBuy;
+        int GemNow = PlayerPrefs.GetInt("Gem");
+        int Gem = PlayerPickInfo[DataController.Ins.LstPlayersPP[IdHeroPick].Level].GemBuy;
 
         SoundController.Ins.PlaySound(SoundController.Ins.uiclickui, 1);
         if (DataController.Ins.LstPlayersPP[IdHeroPick].Level < 50) {
-            if (Coin <= CoinNow) {
+            if (Gem <= GemNow) {
 
                 if (DataController.Ins.LstPlayersPP[IdHeroPick].Exp >= PlayerPickInfo[DataController.Ins.LstPlayersPP[IdHeroPick].Level].Exp) {
                     DataController.Ins.LstPlayersPP[IdHeroPick].Level += 1;
                     DataController.Ins.SaveDataPlayers();
-                    PlayerPrefs.SetInt("Gem", CoinNow - Coin);
-                    PlayerPrefs.SetInt("DailyGemUse", PlayerPrefs.GetInt("DailyGemUse", 0) + Coin);
+                    PlayerPrefs.SetInt("Gem", GemNow - Gem);
+                    PlayerPrefs.SetInt("DailyGemUse", PlayerPrefs.GetInt("DailyGemUse", 0) + Gem);
                     ShowInfoPlayer(IdHeroPick);
 
                     HomeCtrl.Ins.SetInfo();
@@ -364,15 +363,15 @@ public class HeroController : MonoBehaviour
         Power.transform.DOScale(new Vector3(0.8f, 0.8f), 0.1f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo);
     }
     public void BtnBuyClick() {
-        int CoinNow = PlayerPrefs.GetInt("Gem");
-        int Coin = PlayerPickInfo[DataController.Ins.LstPlayersPP[IdHeroPick].Level - 1].GemBuy;
+        int GemNow = PlayerPrefs.GetInt("Gem");
+        int Gem = PlayerPickInfo[DataController.Ins.LstPlayersPP[IdHeroPick].Level - 1].GemBuy;
         // Buying only unlocks the hero. It does not equip it, and Level stays unchanged.
         if (!DataController.Ins.LstPlayersPP[IdHeroPick].Unlock) {
-            if (Coin <= CoinNow) {
+            if (Gem <= GemNow) {
                 DataController.Ins.LstPlayersPP[IdHeroPick].Unlock = true;
                 DataController.Ins.SaveDataPlayers();
-                PlayerPrefs.SetInt ("Gem", CoinNow - Coin);
-                PlayerPrefs.SetInt("DailyGemUse", PlayerPrefs.GetInt("DailyGemUse", 0) + Coin);
+                PlayerPrefs.SetInt ("Gem", GemNow - Gem);
+                PlayerPrefs.SetInt("DailyGemUse", PlayerPrefs.GetInt("DailyGemUse", 0) + Gem);
                 ShowInfoPlayer(IdHeroPick);
                 // Item tiles are reloaded because their look depends on the Unlock flag that was
                 // just set.

@@ -466,16 +466,16 @@ public class HomeCtrl : MonoBehaviour
 				int id2 = DataController.Ins.LstMaterialData[i].IdMat2;
 
 				// Num
-				int num11 = DataController.Ins.LstMaterialData[i].NumMat1;
-				int num12 = DataController.Ins.LstMaterialData[i].NumMat2;
+				int needMat1 = DataController.Ins.LstMaterialData[i].NumMat1;
+				int needMat2 = DataController.Ins.LstMaterialData[i].NumMat2;
 
 				// Num current
-				int num21 = DataController.Ins.LstNumMat[id1];
-				int num22 = DataController.Ins.LstNumMat[id2];
+				int haveMat1 = DataController.Ins.LstNumMat[id1];
+				int haveMat2 = DataController.Ins.LstNumMat[id2];
 
 				if (DataController.Ins.LstNumMat[i] > 0)
 				{
-					if (num11 <= num21 && num12 <= num22)
+					if (needMat1 <= haveMat1 && needMat2 <= haveMat2)
 					{
 						canCraft = true;
 						break;
@@ -573,10 +573,8 @@ public class HomeCtrl : MonoBehaviour
 		List<WeaponInfo> tmp0 = GetInfoGun(idG0);
 		List<WeaponInfo> tmp1 = GetInfoGun(idG1);
 
-		float dmg0 = 0f;
+		float dmg0 = tmp0[DataController.Ins.LstGunsPP[idG0].Level - 1].Damage;
 		float dmg1 = 0f;
-
-		dmg0 = tmp0[DataController.Ins.LstGunsPP[idG0].Level - 1].Damage;
 		if (idG1 != -1)
 		{
 			dmg1 = tmp1[DataController.Ins.LstGunsPP[idG1].Level - 1].Damage;
